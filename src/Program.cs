@@ -65,7 +65,7 @@ namespace MdbTest {
                 try
                 {
                     string sOutput = f + "Temp";
-                    oRoot = Activator.CreateInstance(System.Type.GetTypeFromProgID("JRO.JetEngine"));
+                    oRoot = Activator.CreateInstance(System.Type.GetType("JRO.JetEngine, JRO") ?? System.Type.GetTypeFromProgID("JRO.JetEngine"));
                     // Both source and destination reuse the same password string, so the compacted
                     // copy gets the same password.
                     object[] args={ sConn2 + f,  sConn2 + sOutput } ;
@@ -94,7 +94,7 @@ namespace MdbTest {
                 {
                     // Releasing the COM object per file lets the Jet engine free its handles
                     // before the next file is opened.
-                    if (oRoot != null)
+                    if (oRoot != null && System.Runtime.InteropServices.Marshal.IsComObject(oRoot))
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(oRoot);
                     oRoot = null;
                     Thread.Sleep(1);
