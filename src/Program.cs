@@ -41,8 +41,10 @@ namespace MdbTest {
 
                 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Trace.WriteLine("MDB Compact Error : " + e.Message);
+                Environment.ExitCode = 1;
             }
         }
 
@@ -87,8 +89,9 @@ namespace MdbTest {
                     System.IO.File.Move(sOutput, f);    // 이름변경
 
                 }
-                catch (Exception )
+                catch (Exception e)
                 {
+                    Trace.WriteLine("MDB Compact Error : " + f + " : " + e.GetBaseException().Message);
                 }
                 finally
                 {

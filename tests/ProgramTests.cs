@@ -58,6 +58,7 @@ namespace MdbTest.Tests
             {
                 string trace = RunMain("secret", "on");
                 Assert.Contains("a.mdbTemp", trace);
+                Assert.Matches(@"MDB Compact Error : \S*bad\.mdb : ", trace);
                 Assert.Contains("MDB Compact End", trace);
             }
             finally
