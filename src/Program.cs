@@ -16,7 +16,7 @@ namespace MdbTest {
             {
                 if (args.Length > 0)
                 {
-                    string sConn1 = args[0];
+                    string sPassword = args[0];
 
                     if (args.Length > 1)
                     {
@@ -24,7 +24,7 @@ namespace MdbTest {
                     }
 
                     // The path is appended later, so data source= must stay last.
-                    string sConn2 = string.Format("Provider=Microsoft.JET.OLEDB.4.0;Jet OLEDB:Database Password={0};data source=", sConn1);
+                    string sConn2 = string.Format("Provider=Microsoft.JET.OLEDB.4.0;Jet OLEDB:Database Password={0};data source=", sPassword);
                     DateTime start = DateTime.Now;
                     Trace.WriteLine("MDB Compact Start");
 
