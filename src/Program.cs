@@ -24,11 +24,11 @@ namespace MdbTest {
                     }
 
                     // The path is appended later, so data source= must stay last.
-                    string sConn2 = string.Format("Provider=Microsoft.JET.OLEDB.4.0;Jet OLEDB:Database Password={0};data source=", sPassword);
+                    string sConn = string.Format("Provider=Microsoft.JET.OLEDB.4.0;Jet OLEDB:Database Password={0};data source=", sPassword);
                     DateTime start = DateTime.Now;
                     Trace.WriteLine("MDB Compact Start");
 
-                    CompactDB(sConn2);
+                    CompactDB(sConn);
 
                     DateTime end = DateTime.Now;
                     Trace.WriteLine("MDB Compact End, Time:" + (end - start).ToString());
@@ -49,7 +49,7 @@ namespace MdbTest {
         }
 
 
-        public static void CompactDB( string sConn2)
+        public static void CompactDB( string sConn)
         {
             object oRoot = null;
 
@@ -70,7 +70,7 @@ namespace MdbTest {
                     oRoot = Activator.CreateInstance(System.Type.GetType("JRO.JetEngine, JRO") ?? System.Type.GetTypeFromProgID("JRO.JetEngine"));
                     // Both source and destination reuse the same password string, so the compacted
                     // copy gets the same password.
-                    object[] args={ sConn2 + f,  sConn2 + sOutput } ;
+                    object[] args={ sConn + f,  sConn + sOutput } ;
 
                     if (bLog) { Trace.WriteLine(f);  Trace.WriteLine(sOutput); }
 
