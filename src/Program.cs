@@ -51,7 +51,7 @@ namespace MdbTest {
 
         public static void CompactDB( string sConn)
         {
-            object oRoot = null;
+            object oEngine = null;
 
             string folderpath = @"c:\RSData";
             const string searchPattern = @"*.mdb";
@@ -67,7 +67,7 @@ namespace MdbTest {
                 try
                 {
                     string sOutput = f + "Temp";
-                    oRoot = Activator.CreateInstance(System.Type.GetType("JRO.JetEngine, JRO") ?? System.Type.GetTypeFromProgID("JRO.JetEngine"));
+                    oEngine = Activator.CreateInstance(System.Type.GetType("JRO.JetEngine, JRO") ?? System.Type.GetTypeFromProgID("JRO.JetEngine"));
                     // Both source and destination reuse the same password string, so the compacted
                     // copy gets the same password.
                     object[] args={ sConn + f,  sConn + sOutput } ;
@@ -77,9 +77,9 @@ namespace MdbTest {
                     // JRO's CompactDatabase fails when the destination already exists, so any
                     // leftover Temp file from an earlier run is removed first.
                     System.IO.File.Delete(sOutput);        // 기존 파일 지움
-                    oRoot.GetType().InvokeMember("CompactDatabase",
+                    oEngine.GetType().InvokeMember("CompactDatabase",
 
-                        System.Reflection.BindingFlags.InvokeMethod, null, oRoot,
+                        System.Reflection.BindingFlags.InvokeMethod, null, oEngine,
 
                         args);
 
@@ -97,9 +97,9 @@ namespace MdbTest {
                 {
                     // Releasing the COM object per file lets the Jet engine free its handles
                     // before the next file is opened.
-                    if (oRoot != null && System.Runtime.InteropServices.Marshal.IsComObject(oRoot))
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oRoot);
-                    oRoot = null;
+                    if (oEngine != null && System.Runtime.InteropServices.Marshal.IsComObject(oEngine))
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oEngine);
+                    oEngine = null;
                     Thread.Sleep(1);
                 }
 
